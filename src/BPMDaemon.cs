@@ -25,6 +25,7 @@ public class BPMDaemon : MonoBehaviour {
 
     GameObject roleObject;
     GameObject newOutput;
+    List<GameObject> newOutputs = new List<GameObject>();	// Every output card shown, so each is taken away.
     GameObject newOutputRole;
     GameObject newInput;
     GameObject newDialog;		// System & Input share this object.
@@ -240,6 +241,7 @@ public class BPMDaemon : MonoBehaviour {
                 {
                     // Set new output element.
                     newOutput = GameObject.CreatePrimitive(PrimitiveType.Quad);
+                    newOutputs.Add(newOutput);
                     newOutput.transform.localScale = new Vector3(0.4f, 0.5f, 0.01f);
                     newOutput.transform.Rotate(new Vector3(0, 0, 180));
 
@@ -338,7 +340,8 @@ public class BPMDaemon : MonoBehaviour {
             DataPerspCount = 0;
             Destroy(newInput);
             Destroy(newISSystem);
-            Destroy(newOutput);
+            newOutputs.ForEach(Destroy);
+            newOutputs.Clear();
             Destroy(newOutputRole);
             Destroy(newOrSplitObj);
             Destroy(newArrow1);

@@ -165,4 +165,21 @@ public class WalkthroughTests
         Near(developer + new Vector3(0, 0.8f, -1), At("Quad"));
         Assert.Equal(90, Find("Quad").transform.rotation.eulerAngles.y, 3);
     }
+
+    [Fact]
+    public void LastActivity_StacksItsTwoOutputs_AndTakesBothAway()
+    {
+        Pass(10);
+        Space();
+        Space();
+        GameObject[] outputs = Scene.Objects.Where(o => o.name == "Quad").ToArray();
+        Assert.Equal(new[] { "ProbRepClose", "CorpProbList" }, outputs.Select(o => o.GetComponent<Renderer>().renderedMaterial.GetTexture("_MainTex").name));
+        Near(At("Support") + new Vector3(1, 0.25f, 0), outputs[1].transform.position);
+        Vector3 destination = Destination;
+
+        Space();
+        Assert.DoesNotContain("Quad", Names());
+        Assert.Equal(destination, Destination);
+        Assert.Equal(Color.green, Shown("Support").color);
+    }
 }

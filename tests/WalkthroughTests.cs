@@ -39,13 +39,19 @@ public class WalkthroughTests
 
     static string[] Names() => Scene.Objects.Select(o => o.name).ToArray();
 
+    /// <summary>The role is highlighted red with the label, the viewer sent to its goal and aimed at it.</summary>
+    static void HeadsFor(string role, string label)
+    {
+        Assert.Equal(Color.red, Shown(role).color);
+        Assert.Equal(label, Texture(role));
+        Assert.Equal(At(role + " Goal"), Destination);
+        Assert.Equal(At(role), LookedAt);
+    }
+
     [Fact]
     public void Start_HighlightsTheFirstActivityAndHeadsForItsRole()
     {
-        Assert.Equal(Color.red, Shown("Requestor").color);
-        Assert.Equal("PrepProbRep", Texture("Requestor"));
-        Assert.Equal(At("Requestor Goal"), Destination);
-        Assert.Equal(At("Requestor"), LookedAt);
+        HeadsFor("Requestor", "PrepProbRep");
     }
 
     [Fact]
@@ -70,10 +76,7 @@ public class WalkthroughTests
         Assert.DoesNotContain("SystemNull(Clone)", Names());
         Assert.DoesNotContain("Quad", Names());
         Assert.DoesNotContain("Arrow2(Clone)", Names());
-        Assert.Equal(Color.red, Shown("Support").color);
-        Assert.Equal("EvalProbDef", Texture("Support"));
-        Assert.Equal(At("Support Goal"), Destination);
-        Assert.Equal(At("Support"), LookedAt);
+        HeadsFor("Support", "EvalProbDef");
     }
 
     [Fact]

@@ -200,7 +200,7 @@ public class BPMDaemon : MonoBehaviour {
                 //For each input data
                 GameObject newObject = Resources.Load("BPMPrefabs/InputNull", typeof(GameObject)) as GameObject;
                 newInput = (GameObject)Instantiate(newObject, roleObject.transform.position + new Vector3(-1f, 0.8f, 0f), Quaternion.Euler(new Vector3(0, 0, 180)));
-                newInput.transform.localScale.Set(1, 1, 0.01f);
+                newInput.transform.localScale = new Vector3(1, 1, 0.01f);
 
                 // Set image and make not transparent.
                 Texture2D imageTexture = Resources.Load ("BPMTextures/" + BPMModel[ActivityCount].inputData) as Texture2D;

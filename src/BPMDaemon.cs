@@ -199,7 +199,7 @@ public class BPMDaemon : MonoBehaviour {
             if (BPMModel[ActivityCount].inputData != "Null") {
                 //For each input data
                 GameObject newObject = Resources.Load("BPMPrefabs/InputNull", typeof(GameObject)) as GameObject;
-                newInput = (GameObject)Instantiate(newObject, roleObject.transform.position + new Vector3(-1f, 0.8f, 0f), Quaternion.Euler(new Vector3(0, 0, 180)));
+                newInput = Instantiate(newObject, roleObject.transform.position + new Vector3(-1f, 0.8f, 0f), Quaternion.Euler(new Vector3(0, 0, 180)));
                 newInput.transform.localScale = new Vector3(1, 1, 0.01f);
 
                 // Set image and make not transparent.

@@ -198,15 +198,15 @@ public class BPMDaemon : MonoBehaviour {
             // For each object...
             if (BPMModel[ActivityCount].inputData != "Null") {
                 //For each input data
-                GameObject newObject = Resources.Load("BPMPrefabs/InputNull", typeof(GameObject)) as GameObject;
-                newInput = Instantiate(newObject, roleObject.transform.position + new Vector3(-1f, 0.8f, 0f), Quaternion.Euler(new Vector3(0, 0, 180)));
+                GameObject inputPrefab = Resources.Load("BPMPrefabs/InputNull", typeof(GameObject)) as GameObject;
+                newInput = Instantiate(inputPrefab, roleObject.transform.position + new Vector3(-1f, 0.8f, 0f), Quaternion.Euler(new Vector3(0, 0, 180)));
                 newInput.transform.localScale = new Vector3(1, 1, 0.01f);
 
                 // Set image and make not transparent.
                 Texture2D imageTexture = Resources.Load ("BPMTextures/" + BPMModel[ActivityCount].inputData) as Texture2D;
 				// The texture goes on the prefab's shared material, so it applies to this instance
 				// and every later one from the same prefab.
-				newObject.GetComponent<Renderer>().sharedMaterial.SetTexture("_MainTex", imageTexture);
+				inputPrefab.GetComponent<Renderer>().sharedMaterial.SetTexture("_MainTex", imageTexture);
                 newInput.transform.RotateAround(roleObject.transform.position, Vector3.up, roleObject.transform.rotation.eulerAngles.y);
                 
                 // Add arrow between input and role.

@@ -140,7 +140,7 @@ public class BPMDaemon : MonoBehaviour {
     /// Horizontal distance only, so the agent's height above the goal marker does not stop the
     /// arrival test.
     /// </summary>
-    float distXY(Vector3 a, Vector3 b)
+    float distXZ(Vector3 a, Vector3 b)
     {
         Vector3 temp = a - b;
         return Mathf.Sqrt(temp.x * temp.x + temp.z * temp.z);
@@ -159,7 +159,7 @@ public class BPMDaemon : MonoBehaviour {
 
             // Space only counts once the viewer has reached the goal within 0.1 units; presses
             // while walking are ignored.
-            if (distXY(FPSCont.transform.position, goal) < 0.1f)
+            if (distXZ(FPSCont.transform.position, goal) < 0.1f)
             {
                 OnRoleClick();
             }
@@ -168,7 +168,7 @@ public class BPMDaemon : MonoBehaviour {
         }
         // After a same-role step the agent first walks to the side point, then is sent back to the
         // goal, forcing a visible move between consecutive steps at one station.
-        if (distXY(FPSCont.transform.position, roleObject.transform.position + sidePos) < 0.01f && moveToSide)
+        if (distXZ(FPSCont.transform.position, roleObject.transform.position + sidePos) < 0.01f && moveToSide)
         {
             moveToSide = false;
             NavMeshAgent navMesh = FPSCont.GetComponent<NavMeshAgent>();
